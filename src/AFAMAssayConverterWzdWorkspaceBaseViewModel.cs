@@ -1,7 +1,7 @@
 using BelneLia.TorroRex.Utility;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -36,6 +36,7 @@ namespace AFAMAssayConverter
             // Every instance subscribes, so each step's view model keeps its own copy of the
             // current file list.
             EventAggregator.GetEvent<AFAMInputFileChangedEvent>().Subscribe(OnInputFileChanged);
+            SubscribeEvent();
         }
 
         private void OnInputFileChanged(AFAMInputFileChangedEventArgs arg)

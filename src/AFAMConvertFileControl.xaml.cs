@@ -10,9 +10,6 @@ using System.IO;
 
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
-using BelneLia.TorroRex.Services.ConvertAssay;
-using BelneLia.TorroRex.Support;
-using BelneLia.TorroRex.Support.Utils.Service;
 
 namespace AFAMAssayConverter
 {

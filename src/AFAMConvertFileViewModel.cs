@@ -8,7 +8,7 @@ using System.Windows;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Events;
 using System.Windows.Input;
 using BelneLia.TorroRex.UI.Model;
@@ -59,13 +59,9 @@ namespace AFAMAssayConverter
                         task.InputFile = filename;
                         string defaultFile = GetDefaultOutPutFilePath(filename);
                         FileInfo defaultInputFileInfo = new FileInfo(defaultFile);
-                        // The derived name is passed through GetDefaultOutPutFilePath again, so
-                        // "C:\data\a.txt" with assay "X" gives "C:\data\X_Refsys_Refsys.csv", not
-                        // "X_Refsys.csv".
-                        string newInputFile = Path.Combine(defaultInputFileInfo.DirectoryName, assay.Name + "_Refsys.csv");
-                        defaultFile = GetDefaultOutPutFilePath(newInputFile);
-                        // A folder the user chose takes priority and gives "<folder>\X_Refsys.csv"
-                        // with a single suffix, which differs from the default name above.
+                        // "C:\data\a.txt" with assay "X" gives "C:\data\X_Refsys.csv".
+                        defaultFile = Path.Combine(defaultInputFileInfo.DirectoryName, assay.Name + "_Refsys.csv");
+                        // A folder the user chose takes priority and gives "<folder>\X_Refsys.csv".
                         if (!string.IsNullOrEmpty(OutputFolder))
                         {
                             string defatulfileName = assay.Name + "_Refsys.csv";
@@ -103,7 +99,7 @@ namespace AFAMAssayConverter
             {
                 case AFAMWizardButton.Next:
                     break;
-                case AFAMWizardButton.Finish:
+                case AFAMWizardButton.Finished:
                     CloseWizard(e.ClickedButton, false);
                     break;
                 case AFAMWizardButton.Cancel:
@@ -227,8 +223,7 @@ namespace AFAMAssayConverter
                                     task.InputFile = filename;
                                     string defaultFile = GetDefaultOutPutFilePath(filename);
                                     FileInfo defaultInputFileInfo = new FileInfo(defaultFile);
-                                    string newInputFile = System.IO.Path.Combine(defaultInputFileInfo.DirectoryName, assay.Name + "_Refsys.csv");
-                                    defaultFile = GetDefaultOutPutFilePath(newInputFile);
+                                    defaultFile = System.IO.Path.Combine(defaultInputFileInfo.DirectoryName, assay.Name + "_Refsys.csv");
                                     task.OutputFile = defaultFile;
                                     task.IsSelected = true;
                                     task.ConversionResult = false;
@@ -404,10 +399,10 @@ namespace AFAMAssayConverter
                 }
                 dialog.DisplayMessage = msg;
             }
-            bool? result = dialog.ShowDialog();
+            bool? dialogResult = dialog.ShowDialog();
             // Confirming the dialog sends the wizard back to its first step so a new conversion
             // can start.
-            if (result.HasValue && result.Value)
+            if (dialogResult.HasValue && dialogResult.Value)
             {
                 AFAMWizardViewModel parentVM = this.Parent as AFAMWizardViewModel;
                 if (parentVM != null)

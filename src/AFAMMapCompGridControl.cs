@@ -109,7 +109,7 @@ namespace AFAMAssayConverter
 
 		private void MainGrid_DefaultContextMenuOpening(object sender, BelneLia.TorroRex.GridControls.EventArgs.DefaultContextMenuEventArgs e)
 		{
-			new GenericContextMenuBuilder()
+			new MapCompContextMenuBuilder()
 			{
 				RemoveEntireRowCommand = this.RemovePropertyCommand
 				,

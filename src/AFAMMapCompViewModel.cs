@@ -5,7 +5,7 @@ using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -90,18 +90,18 @@ namespace AFAMAssayConverter
                 if (cut != null)
                 {
                     cut.IsHypo = (bool)dr.DataColumns[HypoCol];
-                }
-                // Hypothetical components take a free-text name, while pure ones choose from the
-                // library list.
-                if (cut.IsHypo)
-                {
-                    Table.Rows[row][ComNameCol].UIType = CellUIType.TextBox;
-                    Table.Rows[row][ComNameCol].ItemsSource = null;
-                }
-                else
-                {
-                    Table.Rows[row][ComNameCol].UIType = CellUIType.ComboBox;
-                    Table.Rows[row][ComNameCol].ItemsSource = Mapping.UniqueComponents;
+                    // Hypothetical components take a free-text name, while pure ones choose from
+                    // the library list.
+                    if (cut.IsHypo)
+                    {
+                        Table.Rows[row][ComNameCol].UIType = CellUIType.TextBox;
+                        Table.Rows[row][ComNameCol].ItemsSource = null;
+                    }
+                    else
+                    {
+                        Table.Rows[row][ComNameCol].UIType = CellUIType.ComboBox;
+                        Table.Rows[row][ComNameCol].ItemsSource = Mapping.UniqueComponents;
+                    }
                 }
             }
             else if (col == ComNameCol)
@@ -186,7 +186,7 @@ namespace AFAMAssayConverter
                 return string.Empty;
             }
             PIMSPropertyInstance prop = Mapping.GetPropertyInstanceByCode("IFVT");
-            IAfamDimension afamDimension = uTable.FindDimension("Temperature");
+            IAfamUnitDimension afamDimension = uTable.FindDimension("Temperature");
             // The library value is converted into whatever unit IFVT uses, for example degrees F
             // if the user switched the property to F.
             IAfamUnitValue uValue = afamDimension.FindValue(prop.Unit);
@@ -319,14 +319,13 @@ namespace AFAMAssayConverter
                 {
                     Table.Rows[i][ComNameCol].Background = null;
                 }
-                // The duplicate check runs after the empty-name check and overwrites its
-                // background, so the red shown for an empty name is cleared again here when the
-                // name is not duplicated.
+                // The duplicate check runs after the empty-name check and keeps the red shown for
+                // an empty name.
                 if (Mapping.Cuts.FindAll(c => !string.IsNullOrEmpty(c.CutName) && String.Equals(c.CutName, cut.CutName)).Count > 1)
                 {
                     Table.Rows[i][ComNameCol].Background = new SolidColorBrush(Colors.Red);
                 }
-                else
+                else if (!string.IsNullOrEmpty(cut.CutName))
                 {
                     Table.Rows[i][ComNameCol].Background = null;
                 }
@@ -487,9 +486,8 @@ namespace AFAMAssayConverter
             {
                 return;
             }
-            // Only Next on this step closes the wizard; the check for Previous adds nothing beyond
-            // the check for Next.
-            if (e.ClickedButton != AFAMWizardButton.Previous && e.ClickedButton == AFAMWizardButton.Next)
+            // Cancel on this step closes the wizard, as on every other step.
+            if (e.ClickedButton == AFAMWizardButton.Cancel)
             {
                 CloseWizard(e.ClickedButton, false);
             }

@@ -14,9 +14,8 @@ using System.Windows.Media;
 using System.ComponentModel;
 
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 
-using BelneLia.TorroRex.Support;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.GridControls;
 
@@ -649,7 +648,7 @@ namespace AFAMAssayConverter
 
                 BuildData();
 
-                mapping.TemplateFile = fileDialog.FileName;
+                Mapping.TemplateFile = fileDialog.FileName;
             }
 
         }

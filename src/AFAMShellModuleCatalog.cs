@@ -1,6 +1,5 @@
 using BelneLia.HtmlHelp.HelpIntegration;
 using BelneLia.Visualisation.CommonShell;
-using BelneLia.Visualisation.CommonShell.Wpf;
 using Microsoft.Practices.Composite.Modularity;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,7 +1,9 @@
 namespace AFAMAssayConverter
 {
     using BelneLia.TorroRex.GridControls.Bindings;
+    using BelneLia.TorroRex.Infrastructure;
     using BelneLia.TorroRex.Utility;
+    using System.Linq;
     using System.Windows.Controls;
 
     /// <summary>
@@ -12,6 +14,30 @@ namespace AFAMAssayConverter
         public ColumnHeaderWithUnit()
         {
             this.InitializeComponent();
+            this.DataContextChanged += (sender, e) => this.ShowColumn();
+        }
+
+        /// <summary>
+        /// The DataContext is the column: its header is shown, and the units of the dimension its
+        /// tag names are listed with the tag's unit selected.
+        /// </summary>
+        private void ShowColumn()
+        {
+            if (!(this.DataContext is BindingDataColumn column))
+            {
+                return;
+            }
+
+            this.UnEditableText.Content = column.Header;
+            if (column.Tag is AFAMDataTag dataTag && dataTag.PropertyParameter != null && dataTag.UnitTable != null)
+            {
+                IAfamUnitDimension dimension = dataTag.UnitTable.FindDimension(dataTag.PropertyParameter.DimensionName);
+                if (dimension != null)
+                {
+                    this.cbUnits.ItemsSource = dimension.Values.Select(v => v.Name).ToList();
+                    this.cbUnits.SelectedItem = dataTag.PropertyParameter.UnitValue;
+                }
+            }
         }
 
         private void ComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)

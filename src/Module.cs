@@ -1,6 +1,7 @@
 using BelneLia.Visualisation.CommonShell;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using BelneLia.TorroRex.UI.Model;
 
 namespace AFAMAssayConverter

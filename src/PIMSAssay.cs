@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Globalization;
 using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.UI.Infrastructure;
@@ -836,7 +836,7 @@ namespace AFAMAssayConverter
             }
             // The SI limits are converted into the IFVT unit, so the comparisons below are made in
             // the stored unit.
-            double deltaSIRank1Rank2 = unitvalue.ConvertSIToThis(100d);
+            double deltaSIRank1Rank2 = unitvalue.ConvertSIToThis(100d) - unitvalue.ConvertSIToThis(0d);
             double hypoStartSI = unitvalue.ConvertSIToThis(850d);
             double hypoStartSIplusBpLimit = unitvalue.ConvertSIToThis(900d);
             double hypoEndSI = unitvalue.ConvertSIToThis(1150d);
@@ -856,8 +856,8 @@ namespace AFAMAssayConverter
             }
             else if (maxs[1] >= hypoEndSI)
             {            
-                // The 100 delta is converted through ConvertSIToThis. For units with an offset
-                // this is not a plain difference.
+                // The 100 K delta is converted as a difference, so units with an offset add
+                // 100 C or 180 F.
                 pcd[0].Data = (maxs[1] + deltaSIRank1Rank2).ToString(CultureInfo.InvariantCulture);
             }
         }

@@ -1,5 +1,4 @@
-using AasFaRule;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;
