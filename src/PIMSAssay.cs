@@ -904,8 +904,9 @@ namespace AFAMAssayConverter
         /// <param name="assay">The assay.</param>
         public void Clone(PIMSAssay assay)
         {
-            // Mapping, the container, the cut objects and the cut-data objects are shared with the
-            // source. Only the property-instance keys and the lists themselves are new.
+            // Mapping, the container and the cut objects are shared with the source. The
+            // property-instance keys, the lists and the cut-data objects are new, so a conversion
+            // of the copy leaves the source's values as they are.
             Name = assay.Name;
             Mapping = assay.Mapping;
             UnityContainer = assay.UnityContainer;
@@ -915,7 +916,7 @@ namespace AFAMAssayConverter
             {
                 PIMSPropertyInstance pi = new PIMSPropertyInstance(kvp.Key.PropCode);
                 pi.Clone(kvp.Key);
-                PropertyInstances.Add(pi, new List<PIMSPropCutData>(kvp.Value));
+                PropertyInstances.Add(pi, kvp.Value.Select(d => { var copy = new PIMSPropCutData(); copy.Clone(d); return copy; }).ToList());
             }
             foreach(var kvp in assay.CRDDescription)
             {
