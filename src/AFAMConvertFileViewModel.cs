@@ -62,10 +62,10 @@ namespace AFAMAssayConverter
                         // "C:\data\a.txt" with assay "X" gives "C:\data\X_Refsys.csv".
                         defaultFile = Path.Combine(defaultInputFileInfo.DirectoryName, assay.Name + "_Refsys.csv");
                         // A folder the user chose takes priority and gives "<folder>\X_Refsys.csv".
-                        if (!string.IsNullOrEmpty(OutputFolder))
+                        if (!string.IsNullOrEmpty(_outputFolder))
                         {
                             string defatulfileName = assay.Name + "_Refsys.csv";
-                            task.OutputFile = Path.Combine(OutputFolder, defatulfileName);
+                            task.OutputFile = Path.Combine(_outputFolder, defatulfileName);
                         }
                         else
                         {
@@ -175,14 +175,14 @@ namespace AFAMAssayConverter
         {
             get
             {
-                // If no folder is set, the getter caches the first task's input folder. After that
-                // the value stays fixed even if the tasks change.
+                // If no folder is set, the getter gives the first task's input folder, so it
+                // follows the tasks.
                 if (string.IsNullOrEmpty(_outputFolder))
                 {
                     ConversionTask firstTask = Tasks.FirstOrDefault();
                     if (firstTask != null)
                     {
-                        _outputFolder = System.IO.Path.GetDirectoryName(firstTask.InputFile);
+                        return System.IO.Path.GetDirectoryName(firstTask.InputFile);
                     }
                     else 
                     {

@@ -128,6 +128,12 @@ namespace AFAMAssayConverter.Tests
             File.Delete(input);
             Assert.False(convert.ConvertCommand.CanExecute(null));
 
+            // Files picked later from another folder get their outputs in that folder.
+            string otherInput = Path.Combine(folder, Path.GetRandomFileName(), "other.csv");
+            selectFile.CoverterAssays.Add(otherInput, assays);
+            PublishInputFiles(container, otherInput);
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(otherInput), "ARL_Refsys.csv"), convert.Tasks[0].OutputFile);
+
             // A step that has not heard of the files builds the same tasks from the select-file step.
             selectFile.FileNames.Add(input);
             AFAMConvertFileViewModel later = new AFAMConvertFileViewModel(container, container.Resolve<IEventAggregator>()) { Parent = wizard };
