@@ -231,7 +231,7 @@ namespace BelneLia.TorroRex.GridControls
         private static void OnDataSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var grid = (GridControl)d;
-            grid.DataSourceChanged?.Invoke(grid, new DataSourceChangedEventArgs { OldValue = e.OldValue as DataTable, NewValue = e.NewValue as DataTable });
+            grid.DataSourceChanged?.Invoke(grid, new DataSourceChangedEventArgs());
             grid.ShowDataSource();
         }
 
@@ -407,8 +407,6 @@ namespace BelneLia.TorroRex.GridControls.EventArgs
 
     public class DataSourceChangedEventArgs : System.EventArgs
     {
-        public DataTable OldValue { get; set; }
-        public DataTable NewValue { get; set; }
     }
 }
 

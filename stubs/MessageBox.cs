@@ -8,25 +8,21 @@ namespace BelneLia.TorroRex.UI.Model
     public enum AFAMMessageBoxWindowButton
     {
         OK = MessageBoxButton.OK,
-        OKCancel = MessageBoxButton.OKCancel,
-        YesNoCancel = MessageBoxButton.YesNoCancel,
         YesNo = MessageBoxButton.YesNo
     }
 
     public enum AFAMMessageBoxWindowImage
     {
-        None = MessageBoxImage.None,
-        Error = MessageBoxImage.Error,
-        Question = MessageBoxImage.Question,
-        Warning = MessageBoxImage.Warning,
-        Information = MessageBoxImage.Information
+        Warning = MessageBoxImage.Warning
     }
 
+    /// <summary>
+    /// What the OK and YesNo boxes can answer.
+    /// </summary>
     public enum AFAMMessageBoxWindowResult
     {
         None = MessageBoxResult.None,
         OK = MessageBoxResult.OK,
-        Cancel = MessageBoxResult.Cancel,
         Yes = MessageBoxResult.Yes,
         No = MessageBoxResult.No
     }

@@ -34,11 +34,6 @@ namespace BelneLia.TorroRex.UI.Infrastructure
         {
             element.SetValue(HelpIdProperty, helpId);
         }
-
-        public static string GetHelpId(DependencyObject element)
-        {
-            return (string)element.GetValue(HelpIdProperty);
-        }
     }
 
     public class AFAMWizardStep
