@@ -1,7 +1,9 @@
 // Stand-in for the host application framework's grid (BelneLia.TorroRex.GridControls and its
 // Bindings and EventArgs namespaces): a DataGrid that shows a DataTable of records, one column
-// per table column bound through the column's path to each row's record, with the grid events
-// the converter handles. Per-cell formats are held on the cells; only IsReadOnly is applied.
+// per table column, with the grid events the converter handles. Boolean columns are check boxes
+// bound through the column's path to each row's record; every other cell is shown with its
+// DataCell's colours and weight and edited as its UIType says, a committed edit writing the text
+// to the cell's value. A new DataSource is shown once the edit in progress has ended.
 using BelneLia.TorroRex.GridControls.Bindings;
 using BelneLia.TorroRex.GridControls.EventArgs;
 using BelneLia.TorroRex.Utility;
@@ -232,7 +234,21 @@ namespace BelneLia.TorroRex.GridControls
         {
             var grid = (GridControl)d;
             grid.DataSourceChanged?.Invoke(grid, new DataSourceChangedEventArgs());
-            grid.ShowDataSource();
+            grid.AfterEdit(grid.ShowDataSource);
+        }
+
+        /// <summary>
+        /// A view model rebuilds its table from inside a cell's commit, while the row is still in
+        /// edit, and a DataGrid's items cannot be replaced or refreshed then. So the items are
+        /// changed later on the dispatcher, after the row's edit has been ended.
+        /// </summary>
+        private void AfterEdit(Action changeItems)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                CommitEdit(DataGridEditingUnit.Row, true);
+                changeItems();
+            }));
         }
 
         private void ShowDataSource()
@@ -246,9 +262,9 @@ namespace BelneLia.TorroRex.GridControls
             foreach (DataColumn column in DataSource.Columns)
             {
                 var bindingColumn = column as BindingDataColumn;
-                var binding = new Binding("DataItem" + bindingColumn?.Path) { Mode = bindingColumn?.BindingMode ?? BindingMode.OneWay };
-                DataGridBoundColumn gridColumn = column.DefaultDataType == DataRow.BooleanType ? (DataGridBoundColumn)new DataGridCheckBoxColumn() : new DataGridTextColumn();
-                gridColumn.Binding = binding;
+                DataGridColumn gridColumn = column.DefaultDataType == DataRow.BooleanType
+                    ? new DataGridCheckBoxColumn { Binding = new Binding("DataItem" + bindingColumn?.Path) { Mode = bindingColumn?.BindingMode ?? BindingMode.OneWay } }
+                    : (DataGridColumn)new DataCellColumn(Columns.Count);
                 gridColumn.Header = column;
                 gridColumn.HeaderTemplate = column.HeaderContentTemplate;
                 Columns.Add(gridColumn);
@@ -278,7 +294,7 @@ namespace BelneLia.TorroRex.GridControls
             {
                 return;
             }
-            object value = e.EditingElement is CheckBox checkBox ? (object)checkBox.IsChecked : (e.EditingElement as TextBox)?.Text;
+            object value = e.EditingElement is CheckBox checkBox ? (object)checkBox.IsChecked : DataCellColumn.EditedText(e.EditingElement);
             var args = new CellValueValidateEventArgs { Cell = ToDataCell(new DataGridCellInfo(e.Row.Item, e.Column)), Value = value, Result = true };
             GridCellValidation(this, args);
             if (!args.Result)
@@ -321,13 +337,88 @@ namespace BelneLia.TorroRex.GridControls
             if (args.Result)
             {
                 cell.Value = Clipboard.GetText().Trim();
-                Items.Refresh();
+                AfterEdit(Items.Refresh);
             }
         }
 
         private static T FindSelfOrParent<T>(DependencyObject source) where T : DependencyObject
         {
             return source as T ?? AFAMUtility.GetParentByType(source, typeof(T)) as T;
+        }
+    }
+
+    /// <summary>
+    /// A column whose cells follow their DataCell: shown as text in the cell's colours and weight,
+    /// edited in a list of the cell's items when it is a ComboBox (typed text only where
+    /// IsComboEditable), else in a text box.
+    /// </summary>
+    public class DataCellColumn : DataGridColumn
+    {
+        private readonly int _index;
+
+        public DataCellColumn(int index)
+        {
+            _index = index;
+        }
+
+        /// <summary>
+        /// The text of a text box or an editable combo box, or the item picked in a list; null when
+        /// nothing is picked.
+        /// </summary>
+        public static string EditedText(FrameworkElement editingElement)
+        {
+            var comboBox = editingElement as ComboBox;
+            if (comboBox != null)
+            {
+                return comboBox.IsEditable ? comboBox.Text : comboBox.SelectedItem?.ToString();
+            }
+            return (editingElement as TextBox)?.Text;
+        }
+
+        protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
+        {
+            DataCell dataCell = ((DataRow)dataItem)[_index];
+            var textBlock = new TextBlock { Text = dataCell.ToString(), Background = dataCell.Background, FontWeight = dataCell.FontWeight };
+            if (dataCell.Foreground != null)
+            {
+                textBlock.Foreground = dataCell.Foreground;
+            }
+            return textBlock;
+        }
+
+        protected override FrameworkElement GenerateEditingElement(DataGridCell cell, object dataItem)
+        {
+            DataCell dataCell = ((DataRow)dataItem)[_index];
+            string text = dataCell.ToString();
+            if (dataCell.UIType != CellUIType.ComboBox)
+            {
+                return new TextBox { Text = text };
+            }
+            var comboBox = new ComboBox { ItemsSource = dataCell.ItemsSource, IsEditable = dataCell.IsComboEditable };
+            comboBox.SelectedItem = dataCell.ItemsSource?.Cast<object>().FirstOrDefault(item => string.Equals(Convert.ToString(item), text));
+            comboBox.Text = text;
+            return comboBox;
+        }
+
+        protected override object PrepareCellForEdit(FrameworkElement editingElement, RoutedEventArgs editingEventArgs)
+        {
+            editingElement.Focus();
+            return null;
+        }
+
+        /// <summary>
+        /// Writes the edited text to the cell's value, and so to the record, unless it is unchanged
+        /// or nothing was picked.
+        /// </summary>
+        protected override bool CommitCellEdit(FrameworkElement editingElement)
+        {
+            DataCell dataCell = ((DataRow)editingElement.DataContext)[_index];
+            string text = EditedText(editingElement);
+            if (text != null && text != dataCell.ToString())
+            {
+                dataCell.Value = text;
+            }
+            return true;
         }
     }
 }
