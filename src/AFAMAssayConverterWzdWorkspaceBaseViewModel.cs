@@ -81,8 +81,16 @@ namespace AFAMAssayConverter
         {
             foreach (var filepath in _curFilePath)
             {
-                // Starts each file with its associated program, one process per file.
-                Process.Start(filepath);
+                // Starts each file with its associated program, one process per file. A file that
+                // cannot be started, for example one with no associated program, is reported.
+                try
+                {
+                    Process.Start(filepath);
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(e.Message);
+                }
             }
         }
 

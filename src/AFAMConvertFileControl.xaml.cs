@@ -99,9 +99,8 @@ namespace AFAMAssayConverter
 
         private void SetOpenButton()
         {
-            // The list is cleared and refilled; the same list instance is assigned again, so
-            // bindings may not see the change.
-            _customerBtns.Clear();
+            // A new list each time, so setting CustomerizedButtons tells the shell of the change.
+            _customerBtns = new List<Button>();
 
             var btnOpen = new Button { Content = Properties.Resources.BtnOpen };
             // The check button gets its command but is never added to the list, so it is not

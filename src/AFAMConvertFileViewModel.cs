@@ -326,20 +326,23 @@ namespace AFAMAssayConverter
             }
 
             // This loop checks only IsSelected, not whether the input exists or an output path is
-            // set. A task that throws is reported through the catch and the loop goes on.
+            // set. A task that throws is reported through the catch and the loop goes on. Each
+            // selected task starts as failed, so a result from an earlier run is not reported again.
             foreach (ConversionTask task in Tasks)
             {
                 if (task.IsSelected)
                 {
                     string outputFile = task.OutputFile;
+                    task.ConversionResult = false;
                     try
                     {
                         List<PIMSAssay> converterAssays = GetAssayByFileName(task.InputFile);
                         foreach (PIMSAssay assay in converterAssays)
                         {
-                            // An assay that fails validation ends the scan of this file, so the
-                            // task keeps ConversionResult false and is listed as failed.
-                            if (!HysysCSVWriter.ValidateAssayData(assay))
+                            // Only the task's own assay is validated; if it fails, the scan of
+                            // this file ends, so the task keeps ConversionResult false and is
+                            // listed as failed.
+                            if (String.Equals(assay.Name, task.AssayName) && !HysysCSVWriter.ValidateAssayData(assay))
                             {
                                 break;
                             }

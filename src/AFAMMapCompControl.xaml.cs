@@ -62,12 +62,12 @@ namespace AFAMAssayConverter
 
 
         /// <summary>
-        /// Builds the extra buttons for the wizard shell each time the view model changes; the list
-        /// is cleared first so the buttons do not pile up.
+        /// Builds the extra buttons for the wizard shell each time the view model changes, in a new
+        /// list so the buttons do not pile up and the shell is told of the change.
         /// </summary>
         void SetOpenButton()
         {
-            _customerBtns.Clear();
+            _customerBtns = new List<Button>();
 
             Button btnOpen = new Button()
             {
@@ -86,8 +86,6 @@ namespace AFAMAssayConverter
 
             // Only the Open button is shown; Check gets a command but is never added to the list.
             _customerBtns.Add(btnOpen);
-            // The same list instance is assigned again, so the value does not actually change and
-            // no change notification is raised for it.
             CustomerizedButtons = _customerBtns;
         }
     }

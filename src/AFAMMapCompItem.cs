@@ -9,7 +9,7 @@ namespace AFAMAssayConverter
 
     /// <summary>
     /// One mapping row. Each setter stores the value and then always raises PropertyChanged, with
-    /// the name taken from AFAMMapCompItemPropNames.
+    /// the property's own name.
     /// </summary>
     public class AFAMMapCompItem : INotifyPropertyChanged
     {
@@ -54,7 +54,7 @@ namespace AFAMAssayConverter
             set
             {
                 _isHype = value;
-                RaisePropertyChanged(new AFAMMapCompItemPropNames().IsHypo);
+                RaisePropertyChanged(nameof(IsHype));
             }
         }
 
@@ -98,7 +98,7 @@ namespace AFAMAssayConverter
             set
             {
                 _fvt = value;
-                RaisePropertyChanged(new AFAMMapCompItemPropNames().FVT);
+                RaisePropertyChanged(nameof(Fvt));
             }
         }
 

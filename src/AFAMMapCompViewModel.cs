@@ -132,7 +132,10 @@ namespace AFAMAssayConverter
             }
             else if (col == IncludeCol)
             {
-                cut.IsIncluded = (bool)dr.DataColumns[IncludeCol];
+                if (cut != null)
+                {
+                    cut.IsIncluded = (bool)dr.DataColumns[IncludeCol];
+                }
             }
             else if (col == TagCol)
             {
@@ -149,7 +152,7 @@ namespace AFAMAssayConverter
                     EventAggregator.GetEvent<AFAMUpdatePropertyCodeEvent>().Publish(new AFAMUpdatePropertyCodeEventArgs() { Code = code.ToString() });
                 }
             }
-            else if (col == FVTCol)
+            else if (col == FVTCol && cut != null)
             {
                 // A cleared cell passes null, which still reaches the mapping and triggers the
                 // re-sort.
@@ -168,8 +171,9 @@ namespace AFAMAssayConverter
 
         /// <summary>
         /// Looks up the cut's component in the library and returns its boiling point in the current
-        /// unit of the IFVT property, storing it in the mapping as well. An empty string comes back
-        /// for an unnamed cut, an unknown component or a boiling point with no value.
+        /// unit of the IFVT property (C, as the column header shows, when there is none), storing
+        /// it in the mapping as well. An empty string comes back for an unnamed cut, an unknown
+        /// component or a boiling point with no value.
         /// </summary>
         private string InsertFVT(PIMSCut cut)
         {
@@ -189,7 +193,7 @@ namespace AFAMAssayConverter
             IAfamUnitDimension afamDimension = uTable.FindDimension("Temperature");
             // The library value is converted into whatever unit IFVT uses, for example degrees F
             // if the user switched the property to F.
-            IAfamUnitValue uValue = afamDimension.FindValue(prop.Unit);
+            IAfamUnitValue uValue = afamDimension.FindValue(prop != null ? prop.Unit : "C");
             string result = string.Empty;
             if (com.BoilingPoint.VType != AfamValueType.NULL)
             {

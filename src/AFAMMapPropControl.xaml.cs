@@ -54,7 +54,7 @@ namespace AFAMAssayConverter
         /// </summary>
         private void SetOpenButton()
         {
-            _customerBtns.Clear();
+            _customerBtns = new List<Button>();
 
             Button btnOpen = new Button { Content = Properties.Resources.BtnOpen };
             Button btnImport = new Button { Content = Properties.Resources.BtnImport };

@@ -636,13 +636,14 @@ namespace AFAMAssayConverter
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(RunTimeMapping));
 
-                FileStream fs = new FileStream(fileDialog.FileName, FileMode.Open, FileAccess.Read);
-
-                // The loaded mapping is merged into the current one rather than replacing it, and
-                // the table is rebuilt to show the result.
-                var mapping = serializer.Deserialize(fs) as RunTimeMapping;
-
-                fs.Close();
+                RunTimeMapping mapping;
+                // The file is closed even when it is not a mapping and Deserialize throws.
+                using (FileStream fs = new FileStream(fileDialog.FileName, FileMode.Open, FileAccess.Read))
+                {
+                    // The loaded mapping is merged into the current one rather than replacing it, and
+                    // the table is rebuilt to show the result.
+                    mapping = serializer.Deserialize(fs) as RunTimeMapping;
+                }
 
                 MergeRunTimeMapping(mapping);
 

@@ -126,9 +126,8 @@ namespace AFAMAssayConverter
 
         private void SetOpenButton()
         {
-            // Cleared and refilled in place, so CustomerizedButtons keeps pointing at the same
-            // list instance.
-            _customerBtns.Clear();
+            // A new list each time, so setting CustomerizedButtons tells the shell of the change.
+            _customerBtns = new List<Button>();
 
             var openBtn = new Button
             {

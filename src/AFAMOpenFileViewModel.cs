@@ -176,7 +176,7 @@ namespace AFAMAssayConverter
 			// update wizard buttons
 			if (this.IsCompleted == true)
 			{
-				OnUpdateWizard(true, AFAMWizardButton.New, AFAMWizardButton.New, AFAMWizardButton.Next);
+				OnUpdateWizard(true, AFAMWizardButton.New, AFAMWizardButton.New, AFAMWizardButton.Next | AFAMWizardButton.Cancel);
 			}
 			else
 			{
@@ -293,14 +293,16 @@ namespace AFAMAssayConverter
 			if (result.HasValue && result.Value)
 			{
 				XmlSerializer xms = new XmlSerializer(typeof(RunTimeMapping));
-				FileStream fs = new FileStream(dlg.FileName, FileMode.Open, FileAccess.Read);
-
-				// DTD processing is prohibited and no resolver is set, so the template cannot pull
-				// in external entities.
-				XmlReader reader = XmlReader.Create(fs, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
-				// The as-cast gives null if the root is not a RunTimeMapping.
-				RunTimeMapping mapping = xms.Deserialize(reader) as RunTimeMapping;
-				fs.Close();
+				RunTimeMapping mapping;
+				// The file is closed even when it is not a mapping and Deserialize throws.
+				using (FileStream fs = new FileStream(dlg.FileName, FileMode.Open, FileAccess.Read))
+				{
+					// DTD processing is prohibited and no resolver is set, so the template cannot pull
+					// in external entities.
+					XmlReader reader = XmlReader.Create(fs, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
+					// The as-cast gives null if the root is not a RunTimeMapping.
+					mapping = xms.Deserialize(reader) as RunTimeMapping;
+				}
 
 				List<PIMSCut> NeedUpdateList = new List<PIMSCut>();
 

@@ -554,7 +554,7 @@ namespace AFAMAssayConverter
             ExcludeOverlapCut(Mapping.Cuts);
             //update property instances
             var pis = PropertyInstances.Keys.ToList();
-            // Each property's data list is rebuilt in the new cut order, matching by CutName.
+            // Each property's data list is rebuilt in the new cut order, matching by CutCode.
             // Entries that match no cut keep their place at the front, and the matched entries are
             // appended after them.
             foreach(var pi in pis)
@@ -562,7 +562,7 @@ namespace AFAMAssayConverter
                 var reorderedpcd = new List<PIMSPropCutData>();
                 foreach(var c in Cuts)
                 {
-                    var pcd = PropertyInstances[pi].FirstOrDefault((codata) => { return string.Equals(c.CutName, codata.Cut.CutName); });
+                    var pcd = PropertyInstances[pi].FirstOrDefault((codata) => { return string.Equals(c.CutCode, codata.Cut.CutCode); });
                     if(pcd != null)
                     {
                         PropertyInstances[pi].Remove(pcd);
@@ -1260,8 +1260,10 @@ namespace AFAMAssayConverter
         public bool IsNeedKeepBalance(string compositionpropname, PIMSCut cut)
         {
             // Returns true only when the cut has no value for this property. Any text, even text
-            // that is not a number, counts as present.
-            string str = GetPropertyDataByCut(compositionpropname, cut);
+            // that is not a number, counts as present. The data is read under the code of the
+            // property that has this name.
+            PIMSPropertyInstance composition = GetPropertyInstanceByName(compositionpropname);
+            string str = composition != null ? GetPropertyDataByCut(composition.PropCode, cut) : string.Empty;
             double val;
             if (string.IsNullOrEmpty(str) && !double.TryParse(str, out val))
             {

@@ -43,13 +43,15 @@ namespace AFAMAssayConverter
 
                 // using for count properties in each lines
                 int columnCount = 0;
+                // the column of each assay, as empty assay names are skipped
+                List<int> assayColumns = new List<int>();
 
                 foreach (string line in lines)
                 {
                     // using '","' as separater (stand csv separator is ',')
                     // the content always start with '"' and end of '"'
-                    // replace '"' with empty for convenient
-                    string[] cols = line.Replace("\"", "").Split(new char[] { ','});
+                    // the quotes are kept here, so a quoted field with a comma can be merged below
+                    string[] cols = line.Split(new char[] { ','});
 
                     // if no content, no need to check the content
                     if (cols.Count() <= 0)
@@ -63,8 +65,9 @@ namespace AFAMAssayConverter
                     // strip all leading, trailing characters
                     for (int j = 0; j < cols.Length; j++)
                     {
-                        // Quotes can repeat, so each end is stripped until no quote is left.
-                        cols[j] = GetString(cols[j]);
+                        // Quotes can repeat, so each end is stripped until no quote is left; any
+                        // quote inside the field is dropped as well.
+                        cols[j] = GetString(cols[j]).Replace("\"", "");
                     }
 
                     // First line "*Name,#Name,#Name" the header line
@@ -76,6 +79,7 @@ namespace AFAMAssayConverter
                         {
                             // clear the existing assay if any 
                             assays.Clear();
+                            assayColumns.Clear();
                             // The first two columns are the row code and its description. With
                             // "*Name,x,A,B" this gives 2 assays, and assay i reads column 2 + i.
                             columnCount = cols.Count() - 2;
@@ -98,6 +102,7 @@ namespace AFAMAssayConverter
                                         UnityContainer.BuildUp(assay);
 
                                         assays.Add(assay);
+                                        assayColumns.Add(2 + i);
                                     }
                                 }
                             }
@@ -110,7 +115,7 @@ namespace AFAMAssayConverter
                         continue;
 
 	                // Every row runs once for each assay, so all assays get the same cuts and
-	                // properties. A row with fewer values than assays throws on cols[2 + j].
+	                // properties. A row with fewer values than assays throws on cols[assayColumns[j]].
 	                for (int j=0; j<assays.Count; j++)
 	                {
 	                    PIMSAssay assay = assays[j];
@@ -122,12 +127,12 @@ namespace AFAMAssayConverter
 						{
 							if (!BuildInMap.dfltPIMStoHySYSpropMap.ContainsKey(propcode)) //Capture only if user defined Property Codes like HxxxCrd and ignore pre-defined codes.
 							{
-								assay.AddCrdDescription(propcode, cols[1], cols[2 + j]);
+								assay.AddCrdDescription(propcode, cols[1], cols[assayColumns[j]]);
 							}
 						}
 	                    assay.InsertCut(cutcode, cols[1]);
 	                    assay.InsertProp(propcode, cutcode, cols[1], assay.PropertyInstances, assay.SupportedProps);
-	                    assay.InsertValue(propcode, cutcode, cols[1], cols[2 + j]);
+	                    assay.InsertValue(propcode, cutcode, cols[1], cols[assayColumns[j]]);
 	                }
 
 

@@ -563,7 +563,7 @@ namespace AFAMAssayConverter
                 foreach (var cut in this.Cuts)
                 {
                     //reordered cut
-                    var tcd = _propinstances[key].FirstOrDefault(c => String.Equals(cut.CutName, c.Cut.CutName));
+                    var tcd = _propinstances[key].FirstOrDefault(c => String.Equals(cut.CutCode, c.Cut.CutCode));
                     if (tcd != null)
                     {
                         _propinstances[key].Remove(tcd);

@@ -92,7 +92,7 @@ namespace AFAMAssayConverter
                 WorkspaceCtrl = ctrl,
                 WorkspaceVm = vm,
                 VisiableButton = AFAMWizardButton.Next | AFAMWizardButton.Cancel,
-                EnabledButton = AFAMWizardButton.Next
+                EnabledButton = AFAMWizardButton.Next | AFAMWizardButton.Cancel
             };
 
             wizardVM.AddWizardStep(step);

@@ -98,6 +98,9 @@ namespace AFAMAssayConverter.Tests
             Assert.Equal("1.5", converted.GetPropertyDataByCut("WBAL", Cut(mapping, "HNC5")));
             Assert.Equal("12.0", assays[0].GetPropertyDataByCut("WBAL", Cut(mapping, "LNA")));
             Assert.Equal("10.5", Convert(assays[0]).GetPropertyDataByCut("WBAL", Cut(mapping, "LNA")));
+            // Once the pentane has its amount, the balance is kept and nothing moves again.
+            converted.KeepMaterialBalance();
+            Assert.Equal("10.5", converted.GetPropertyDataByCut("WBAL", Cut(mapping, "LNA")));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace AFAMAssayConverter.Tests
             IEventAggregator eventAggregator = container.Resolve<IEventAggregator>();
             AFAMWizardViewModel wizard = new AFAMWizardViewModel(container, eventAggregator);
             AFAMWizardButton nextBackCancel = AFAMWizardButton.Next | AFAMWizardButton.Back | AFAMWizardButton.Cancel;
-            wizard.AddWizardStep(new AFAMWizardStepBuilder { WorkspaceVm = new AFAMOpenFileViewModel(container, eventAggregator), VisiableButton = AFAMWizardButton.Next | AFAMWizardButton.Cancel, EnabledButton = AFAMWizardButton.Next });
+            wizard.AddWizardStep(new AFAMWizardStepBuilder { WorkspaceVm = new AFAMOpenFileViewModel(container, eventAggregator), VisiableButton = AFAMWizardButton.Next | AFAMWizardButton.Cancel, EnabledButton = AFAMWizardButton.Next | AFAMWizardButton.Cancel });
             wizard.AddWizardStep(new AFAMWizardStepBuilder { WorkspaceVm = new AFAMMapCompViewModel(container, eventAggregator), VisiableButton = nextBackCancel, EnabledButton = nextBackCancel });
             wizard.AddWizardStep(new AFAMWizardStepBuilder { WorkspaceVm = new AFAMMapPropViewModel(container, eventAggregator), VisiableButton = nextBackCancel, EnabledButton = nextBackCancel });
             wizard.AddWizardStep(new AFAMWizardStepBuilder { WorkspaceVm = new AFAMConvertFileViewModel(container, eventAggregator), VisiableButton = AFAMWizardButton.Finished | AFAMWizardButton.Back, EnabledButton = AFAMWizardButton.Finished | AFAMWizardButton.Back });
@@ -99,7 +99,7 @@ namespace AFAMAssayConverter.Tests
 
             selectFile.PimsAssay = new PIMSAssay();
             selectFile.RunCommand("UpdateWizard");
-            Assert.Equal(AFAMWizardButton.Next, wizard.Steps[0].EnabledButton);
+            Assert.Equal(AFAMWizardButton.Next | AFAMWizardButton.Cancel, wizard.Steps[0].EnabledButton);
         }
 
         [Fact]
